@@ -1,0 +1,39 @@
+using System;
+using System.Windows.Forms;
+using System.IO;
+using System.Threading;
+
+namespace WebGameShellNet10
+{
+    static class Program
+    {
+        public readonly static string COMPANY_NAME = "aldania";
+        public static string appPath;
+        public static string appPathName;
+        public static string appDataPath;
+
+        [STAThread]
+        static void Main()
+        {
+            Application.ThreadException += new ThreadExceptionEventHandler(Application_ThreadException);
+            Application.SetUnhandledExceptionMode(UnhandledExceptionMode.CatchException);
+            AppDomain.CurrentDomain.UnhandledException += new UnhandledExceptionEventHandler(CurrentDomain_UnhandledException);
+            Application.EnableVisualStyles();
+            Application.SetCompatibleTextRenderingDefault(false);
+            appPath = Application.StartupPath;
+            appPathName = Application.ExecutablePath;
+            AllConfig.Init();
+            // Example: game "g" gives %APPDATA%\aldania\g, the root for the notice folders.
+            appDataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), COMPANY_NAME);
+            appDataPath = Path.Combine(appDataPath, AllConfig.GAMENAMESIMPLE);
+            FormNormalWeb form = new FormNormalWeb();
+            form.DoShow(null, new Uri(AllConfig.STARTURL));
+            Application.Run(form);
+        }
+        //catch win from thread user
+        static void CurrentDomain_UnhandledException(object sender, UnhandledExceptionEventArgs e)
+        { }
+        static void Application_ThreadException(object sender, ThreadExceptionEventArgs e)
+        { }
+    }
+}
