@@ -119,6 +119,16 @@ namespace WebGameShellNet10
                 UPDATEURLCDN4 = HttpUtility.UrlDecode(item.InnerText);
                 return;
             }
+            if (item.Name == "flashurls")
+            {
+                FlashCheckTool.UPDATE_FLASH_URLS = Array.ConvertAll(item.InnerText.Trim().Split('#'), u => HttpUtility.UrlDecode(u));
+                return;
+            }
+            if (item.Name == "flashmd5")
+            {
+                FlashCheckTool.UPDATE_FLASH_MD5 = item.InnerText.Trim().ToLower();
+                return;
+            }
             if (item.Name == "logoweb")
             {
                 LOGOWEB = item.InnerText;

@@ -1,3 +1,5 @@
+using System.IO;
+
 namespace WebGameShellNet10
 {
     public class FlashCheckTool
@@ -10,5 +12,12 @@ namespace WebGameShellNet10
         /// Lowercase hex, as FormFlashDownload compares it.
         /// </summary>
         public static string UPDATE_FLASH_MD5 = null;
+
+        //! flash.dat 不存在或MD5不同时需要下载
+        public static bool NeedDownloadFlash()
+        {
+            string flashPath = Path.Combine(Program.appPath, "flash.dat");
+            return !File.Exists(flashPath) || Tool.GetFileMD5(flashPath).ToLower() != UPDATE_FLASH_MD5;
+        }
     }
 }

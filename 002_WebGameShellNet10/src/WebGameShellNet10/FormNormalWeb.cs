@@ -1,6 +1,8 @@
+using CrossProcess;
 using ExtendedWebBrowser;
 using System;
 using System.ComponentModel;
+using System.Diagnostics;
 using System.Drawing;
 using System.Windows.Forms;
 
@@ -9,7 +11,7 @@ namespace WebGameShellNet10
     /// <summary>
     /// 普通web游戏界面窗口
     /// </summary>
-    public class FormNormalWeb : Form
+    public class FormNormalWeb : Form, InterfaceAutoStartForm
     {
         private WebBrowserEx webBrowser;
         private bool isRealClose = false;
@@ -24,6 +26,7 @@ namespace WebGameShellNet10
         private ToolStripMenuItem 退出ToolStripMenuItem1;
         private ToolStripSeparator toolStripSeparator2;
         private FormHideCloseNotice formCloseCheck = new FormHideCloseNotice();
+        private CrossProcessNotice crossNotice = new CrossProcessNotice();
 
         public FormNormalWeb()
         {
@@ -89,6 +92,13 @@ namespace WebGameShellNet10
             Size = AllConfig.STARTWINSIZE;
             UpdateTitle();
             CenterToScreen();
+            crossNotice.Init(Program.appDataPath, this, Process.GetCurrentProcess().Id, parseParam);
+            crossNotice.StartWatch();
+        }
+
+        public void OnGetAutoStartUrl(string url)
+        {
+            createWebBrowser(webBrowser, new Uri(url));
         }
 
         public void UpdateTitle()
