@@ -61,19 +61,10 @@ namespace WebGameShellNet10
 
         public void Clear()
         {
+            // Each listener is aborted while it waits in Accept, before its socket is closed: once
+            // closed, its loop only throws and catches, and Mono fails to abort such a thread.
             try
             {
-                if (security843Socket != null)
-                {
-                    try
-                    {
-                        security843Socket.Close();
-                        security843Socket = null;
-                    }
-                    catch (Exception)
-                    {
-                    }
-                }
                 if (security843Thread != null)
                 {
                     try
@@ -85,18 +76,18 @@ namespace WebGameShellNet10
                     }
                     security843Thread = null;
                 }
-
-                if (serverSocket != null)
+                if (security843Socket != null)
                 {
                     try
                     {
-                        serverSocket.Close();
-                        serverSocket = null;
+                        security843Socket.Close();
+                        security843Socket = null;
                     }
                     catch (Exception)
                     {
                     }
                 }
+
                 if (serverThread != null)
                 {
                     try
@@ -107,6 +98,17 @@ namespace WebGameShellNet10
                     {
                     }
                     serverThread = null;
+                }
+                if (serverSocket != null)
+                {
+                    try
+                    {
+                        serverSocket.Close();
+                        serverSocket = null;
+                    }
+                    catch (Exception)
+                    {
+                    }
                 }
             }
             catch (Exception)
