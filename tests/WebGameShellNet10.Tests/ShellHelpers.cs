@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using ExtendedWebBrowser;
@@ -18,6 +19,12 @@ namespace WebGameShellNet10.Tests
             WebBrowserNewWindowEventArgs e = new WebBrowserNewWindowEventArgs(url, false);
             OnNewWindow3(e);
             return e;
+        }
+
+        /// <summary>A page has loaded: Mono's WebBrowser takes its Url from the engine's load.</summary>
+        public void Loaded(string url)
+        {
+            typeof(WebBrowser).GetField("url", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(this, url);
         }
     }
 

@@ -23,6 +23,19 @@ namespace WebGameShellNet10.Tests
         }
 
         [Fact]
+        public void RemoveAllOldExeDeletesOnlyExeoldFiles()
+        {
+            Program.appPath = Shell.NewTempDir();
+            foreach (string name in new[] { "Game.exeold", "Game.exe", "flash.dat" })
+            {
+                File.WriteAllText(Path.Combine(Program.appPath, name), name);
+            }
+            Tool.RemoveAllOldExe();
+            Assert.False(File.Exists(Path.Combine(Program.appPath, "Game.exeold")));
+            Assert.Equal(2, Directory.GetFiles(Program.appPath).Length);
+        }
+
+        [Fact]
         public void CheckUpdateComparesTheExeMd5WithTheServedOne()
         {
             string dir = Shell.NewTempDir();
