@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.IO;
 using System.Net.Sockets;
 using System.Text;
 using CrossProcess;
@@ -61,6 +62,7 @@ namespace WebGameShellNet10.Tests
         [Fact]
         public void NoticeFromTheHelperIsHandledAsAPageCommand()
         {
+            string noticeDir;
             using (FormNormalWeb form = Shell.NewForm(new PageBrowser()))
             {
                 CrossProcessNotice helperSide = new CrossProcessNotice();
@@ -68,7 +70,11 @@ namespace WebGameShellNet10.Tests
                 helperSide.NoticeAction("http://127.0.0.1/client_command?server=7");
 
                 Assert.True(Shell.PumpUntil(() => form.Text == AllConfig.GAMEFULLNAME + "-7:"));
+                noticeDir = Path.Combine(Program.appDataPath, "crossnotice", Process.GetCurrentProcess().Id.ToString());
+                Assert.True(Directory.Exists(noticeDir));
             }
+            // Disposing the window stops the watch and removes its notice folder.
+            Assert.False(Directory.Exists(noticeDir));
         }
     }
 }

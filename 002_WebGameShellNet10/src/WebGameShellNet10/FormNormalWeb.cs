@@ -183,6 +183,7 @@ namespace WebGameShellNet10
                     {
                         if (val == "1")
                         {
+                            isRealClose = true;
                             Application.Restart();//重新启动程序
                         }
                     }
@@ -432,6 +433,9 @@ namespace WebGameShellNet10
             if (disposing && (components != null))
             {
                 components.Dispose();
+                // Mono's NotifyIcon(IContainer) does not add itself to components.
+                notifyIcon1.Dispose();
+                crossNotice.Clear();
             }
             base.Dispose(disposing);
         }
