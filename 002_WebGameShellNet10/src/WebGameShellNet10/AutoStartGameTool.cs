@@ -162,7 +162,7 @@ namespace WebGameShellNet10
             {
                 try
                 {
-                    int n = myClientSocket.Receive(buffer, msgLen - nowLen, SocketFlags.None);
+                    int n = myClientSocket.Receive(buffer, nowLen, msgLen - nowLen, SocketFlags.None);
                     if (buffer[0] == 0x3c && buffer[1] == 0x70 && buffer[2] == 0x6f && buffer[3] == 0x6c && !isPolicy)
                     {
                         //说明初始发送过来的数据是请求认证的,xml
@@ -176,12 +176,19 @@ namespace WebGameShellNet10
                     isPolicy = true;
                     nowLen += n;
                     if (n == 0)
+                    {
+                        myClientSocket.Close();
                         break;
+                    }
 
-                    if (msgLen == 4)
+                    if (msgLen == 4 && nowLen == 4)
                     {
                         msgLen = BitConverter.ToInt32(buffer, 0);
                         nowLen = 0;
+                        if (msgLen > buffer.Length)
+                        {
+                            buffer = new byte[msgLen];
+                        }
                         continue;
                     }
                     else if (msgLen > nowLen)
@@ -189,11 +196,15 @@ namespace WebGameShellNet10
                         continue;
                     }
                     //发送过来的数据是二进制的,需要byte[]的必要长度,然后转换string  
+                    string str = Encoding.UTF8.GetString(buffer, 0, msgLen);
                     msgLen = 4;
                     nowLen = 0;
-                    string str = Encoding.UTF8.GetString(buffer, 0, n);
                     string[] arr = str.Split('|');
-                    if (arr[0] == _game && arr[1] == _agent && arr[2] == "start")
+                    Uri url;
+                    // Only a web address is handed to the game window.
+                    if (arr[0] == _game && arr[1] == _agent && arr[2] == "start"
+                        && Uri.TryCreate(arr[3], UriKind.Absolute, out url)
+                        && (url.Scheme == Uri.UriSchemeHttp || url.Scheme == Uri.UriSchemeHttps))
                     {
                         this.startUrl = arr[3];
                         try
@@ -240,8 +251,14 @@ namespace WebGameShellNet10
                 }
                 if (clientSocket != null)
                 {
-                    int n = clientSocket.Receive(buffer);
-                    SendCrossdomain(clientSocket);
+                    try
+                    {
+                        int n = clientSocket.Receive(buffer);
+                        SendCrossdomain(clientSocket);
+                    }
+                    catch (Exception)
+                    {
+                    }
                     clientSocket.Close();
                 }
             }
@@ -252,7 +269,7 @@ namespace WebGameShellNet10
             string msg = "<?xml version=\"1.0\"?>"
                                 + "<cross-domain-policy>"
                                 + "<site-control permitted-cross-domain-policies=\"all\"/>"
-                                + "<allow-access-from domain=\"*\" to-ports=\"*\"/>"
+                                + "<allow-access-from domain=\"" + new Uri(AllConfig.STARTURL).Host + "\" to-ports=\"*\"/>"
                                 + "</cross-domain-policy>";
             if (myClientSocket != null)
             {
