@@ -46,6 +46,8 @@ namespace CrossProcess
                 // Events stop first. The non-recursive delete succeeds only when the folder is
                 // already empty; any error is swallowed.
                 fsw.EnableRaisingEvents = false;
+                fsw.Dispose();
+                fsw = null;
                 try
                 {
                     Directory.Delete(watchDir);                    
@@ -94,6 +96,8 @@ namespace CrossProcess
             // Only files ending in .cpa raise Created; anything else in the folder is ignored.
             fsw.Filter = "*."+FILE_EXT_NAME;
             fsw.Created += new FileSystemEventHandler(fsw_Created);
+            // NoticeAction renames each finished file to .cpa: Windows raises Renamed for that.
+            fsw.Renamed += new RenamedEventHandler(fsw_Created);
             fsw.EnableRaisingEvents = true;
         }
 
@@ -108,7 +112,9 @@ namespace CrossProcess
             // and the numeric prefix orders names by creation time.
             string fileName = now.ToFileTime() + "_" + Path.GetRandomFileName() + "." + FILE_EXT_NAME;
             string targetFile = Path.Combine(watchDir, fileName);
-            File.WriteAllText(targetFile, action);
+            // Written under another name first, so the watcher never sees a half-written .cpa file.
+            File.WriteAllText(targetFile + ".tmp", action);
+            File.Move(targetFile + ".tmp", targetFile);
         }
         /// <summary>
         /// Runs on a watcher thread, not the UI thread. If reading or deleting throws, the command

@@ -40,6 +40,8 @@ namespace CrossProcess
             if (fsw != null)
             {
                 fsw.EnableRaisingEvents = false;
+                fsw.Dispose();
+                fsw = null;
                 try
                 {
                     Directory.Delete(watchDir);
@@ -84,6 +86,7 @@ namespace CrossProcess
             fsw.Filter = "*." + FILE_EXT_NAME;
 
             fsw.Created += fsw_Created;
+            fsw.Renamed += fsw_Created;
 
             fsw.EnableRaisingEvents = true;
         }
@@ -97,7 +100,8 @@ namespace CrossProcess
             var dt = DateTime.Now;
             string fileName = dt.ToFileTime() + "_" + Path.GetRandomFileName() + "." + FILE_EXT_NAME;
             string file = Path.Combine(watchDir, fileName);
-            File.WriteAllText(file, action);
+            File.WriteAllText(file + ".tmp", action);
+            File.Move(file + ".tmp", file);
         }
 
         private void fsw_Created(object sender, FileSystemEventArgs e)
