@@ -24,7 +24,7 @@ namespace WebGameShellNet10.Tests
                 object browser = typeof(FormWebAlone).GetField("mainWebBrowser", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
                 MethodInfo open = typeof(WebBrowserEx).GetMethod("OnNewWindow3", BindingFlags.NonPublic | BindingFlags.Instance);
 
-                string url = "http://127.0.0.1/client_command?server=7";
+                string url = "http://127.0.0.1/client_command?server=7&playername=P";
                 open.Invoke(browser, new object[] { new WebBrowserNewWindowEventArgs(url, false) });
                 string[] notices = Directory.GetFiles(noticeDir, "*.cpa");
                 Assert.Single(notices);

@@ -69,6 +69,8 @@ namespace WebAloneProcess
                 url = url.Trim();
                 string[] arrPP = url.Split('?');
                 string[] araP = arrPP[1].Split('&');
+                // The whole URL goes to the host once, however many of its keys the host handles.
+                bool noticed = false;
                 foreach (string paramSection in araP)
                 {
                     string[] arrkvp = paramSection.Split('=');
@@ -86,9 +88,10 @@ namespace WebAloneProcess
                             }
                         }
                     }
-                    else
+                    else if (!noticed)
                     {
                         hostNoticer.NoticeAction(url);
+                        noticed = true;
                     }
                 }
             }
