@@ -73,9 +73,9 @@ namespace WebAloneProcess
             return text;
         }
         /// <summary>
-        /// Matches go under a new element created from doc. The "classname" attribute is compared
+        /// The first match is returned as it stands in the page. The "classname" attribute is compared
         /// as one whole string, so an element with several classes matches only when the full value
-        /// equals className. With no match, an empty element is returned, never null.
+        /// equals className. With no match, a new empty element created from doc is returned, never null.
         /// </summary>
         public static  HtmlElement GetElementsByClassName(HtmlDocument doc, string className)
         {
@@ -84,7 +84,7 @@ namespace WebAloneProcess
             foreach (HtmlElement hc in hcc)
             {
                 if (hc.GetAttribute("classname") == className)
-                    retEle.AppendChild(hc);
+                    return hc;
             }
 
             return retEle;

@@ -52,8 +52,10 @@ namespace WebGameShellNet10
 			try
 			{
 				ms = new MemoryStream(data);
-				mbitmap = new Bitmap(ms);
-				mbitmap = (Bitmap)mbitmap.Clone();
+				using (Bitmap streamBitmap = new Bitmap(ms))
+				{
+					mbitmap = (Bitmap)streamBitmap.Clone();
+				}
 			}
 			catch (Exception ex)
 			{
@@ -85,7 +87,8 @@ namespace WebGameShellNet10
 			}
 			finally
 			{
-				if (ms != null)
+				// An image reads its stream while it lives: the stream is closed only when none was made.
+				if (ms != null && mbitmap == null)
 				{
 					ms.Close();
 					ms = null;
@@ -236,7 +239,7 @@ namespace WebGameShellNet10
 			{
 				if (e.GetAttribute("classname") == className)
 				{
-					emtyElem.AppendChild(e);
+					return e;
 				}
 			}
 			return emtyElem;		
