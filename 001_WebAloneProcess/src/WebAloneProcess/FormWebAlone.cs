@@ -40,7 +40,6 @@ namespace WebAloneProcess
         {
             try
             {
-                String url = e.Url.ToString();
                 if (!String.IsNullOrEmpty(e.Url))
                 {
                     e.Cancel = true;
@@ -53,7 +52,7 @@ namespace WebAloneProcess
                     }
                     else
                     {
-                        Tool.OpenUrlOutside(e.Url.ToString());
+                        Tool.OpenUrlOutside(e.Url);
                     }
                 }
             }

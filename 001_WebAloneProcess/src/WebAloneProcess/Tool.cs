@@ -60,8 +60,7 @@ namespace WebAloneProcess
             FileStream fileStream = new FileStream(path, FileMode.Open, FileAccess.Read);
             byte[] hash = current.ComputeHash(fileStream);
             fileStream.Close();
-            string text = BitConverter.ToString(hash).Replace("-", "");
-            return text;
+            return BitConverter.ToString(hash).Replace("-", "");
         }
         public static string GetMemMD5(Byte[] data)
         {
@@ -69,8 +68,7 @@ namespace WebAloneProcess
             MemoryStream ms = new MemoryStream(data);
             byte[] hash = current.ComputeHash(ms);
             ms.Close();
-            string text = BitConverter.ToString(hash).Replace("-", "");
-            return text;
+            return BitConverter.ToString(hash).Replace("-", "");
         }
         /// <summary>
         /// The first match is returned as it stands in the page. The "classname" attribute is compared

@@ -253,7 +253,7 @@ namespace WebGameShellNet10
                 {
                     try
                     {
-                        int n = clientSocket.Receive(buffer);
+                        clientSocket.Receive(buffer);
                         SendCrossdomain(clientSocket);
                     }
                     catch (Exception)

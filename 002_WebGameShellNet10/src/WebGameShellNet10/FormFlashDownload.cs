@@ -111,7 +111,7 @@ namespace WebGameShellNet10
 
         private void webclient_DownloadDataCompleted(object sender, DownloadDataCompletedEventArgs e)
         {
-            WebClient wc = (WebClient)(sender);
+            WebClient wc = (WebClient)sender;
             if (wc == null)
             {
                 SetError("严重错误 (wc == null)");

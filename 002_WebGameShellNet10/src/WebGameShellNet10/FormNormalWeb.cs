@@ -63,7 +63,6 @@ namespace WebGameShellNet10
         {
             try
             {
-                e.Url.ToString();
                 if (!string.IsNullOrEmpty(e.Url))
                 {
                     e.Cancel = true;
@@ -77,7 +76,7 @@ namespace WebGameShellNet10
                     }
                     else
                     {
-                        Tool.OpenUrlOutside(e.Url.ToString());
+                        Tool.OpenUrlOutside(e.Url);
                     }
                 }
             }
@@ -122,7 +121,6 @@ namespace WebGameShellNet10
         /// </summary>
         private void createWebBrowser(WebBrowserEx old, Uri url)
         {
-            Uri gotourl = url;
             WebBrowserEx newweb = new WebBrowserEx();
             newweb.TabIndex = 0;
             newweb.Dock = DockStyle.Fill;
@@ -131,7 +129,7 @@ namespace WebGameShellNet10
             newweb.ScriptErrorsSuppressed = true;
             newweb.NewWindow3 += new EventHandler<WebBrowserNewWindowEventArgs>(webBrowser_NewWindow3);
             Controls.Add(newweb);
-            newweb.Navigate(gotourl);
+            newweb.Navigate(url);
             // The new browser is attached and navigating before the old one is disposed. The field
             // is switched first, so it never points at a disposed control.
             webBrowser = newweb;
@@ -267,7 +265,7 @@ namespace WebGameShellNet10
                             {
                                 msgautshow = 1000;
                             }
-                            notifyIcon1.ShowBalloonTip(msgautshow, msgtitle, msgstr, (ToolTipIcon)icon);
+                            notifyIcon1.ShowBalloonTip(msgautshow, msgtitle, msgstr, icon);
                         }
                     }
                     else if (key == "refresh")
@@ -287,24 +285,24 @@ namespace WebGameShellNet10
                     }
                     else if (key == "server")
                     {
-                        AllConfig.SERVER_ID = (String)val;
+                        AllConfig.SERVER_ID = val;
                         UpdateTitle();
                     }
                     else if (key == "playername")
                     {
-                        AllConfig.PLAYERNAME = (String)val;
+                        AllConfig.PLAYERNAME = val;
                         UpdateTitle();
                     }
                     else if (key == "account")
                     {
-                        AllConfig.ACCOUNT = (String)val;
+                        AllConfig.ACCOUNT = val;
                         UpdateTitle();
                     }
                     else if (key == "htmlelement")
                     {
                         if (webBrowser != null)
                         {
-                            HtmlElement he = Tool.GetElementsByClassName(webBrowser.Document, (String)val);
+                            HtmlElement he = Tool.GetElementsByClassName(webBrowser.Document, val);
                             if (he != null)
                             {
                                 // Only the element returned by the class-name lookup is emptied.

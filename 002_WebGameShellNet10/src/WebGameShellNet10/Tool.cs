@@ -126,8 +126,7 @@ namespace WebGameShellNet10
 			try
 			{
 				GC.Collect();
-				IntPtr pHandle = GetCurrentProcess();
-				SetProcessWorkingSetSize(pHandle, -1, -1);
+				SetProcessWorkingSetSize(GetCurrentProcess(), -1, -1);
 				GC.Collect();
 			}
 			catch (Exception ex)
@@ -152,9 +151,8 @@ namespace WebGameShellNet10
 
 		public static bool ShowCheckQuit()
 		{
-			DialogResult retVl = MessageBox.Show("确认要退出游戏吗？", AllConfig.GAMEFULLNAME, MessageBoxButtons.YesNo,
-				MessageBoxIcon.Question);
-			return retVl == DialogResult.Yes;
+			return MessageBox.Show("确认要退出游戏吗？", AllConfig.GAMEFULLNAME, MessageBoxButtons.YesNo,
+				MessageBoxIcon.Question) == DialogResult.Yes;
 		}
 
         //清楚缓存
@@ -216,9 +214,7 @@ namespace WebGameShellNet10
 			FileStream fs = new FileStream(path, FileMode.Open, FileAccess.Read);
 			byte[] by = md5.ComputeHash(fs);
 			fs.Close(); 
-			string fileMD5 = System.BitConverter.ToString(by).Replace("-", "");
-
-			return fileMD5;
+			return System.BitConverter.ToString(by).Replace("-", "");
 		}
 
 		public static string GetMemMD5(byte[] data)
@@ -227,8 +223,7 @@ namespace WebGameShellNet10
 			MemoryStream fs = new MemoryStream(data);
 			byte[] by = md5.ComputeHash(fs);
 			fs.Close();
-			string fileMD5 = System.BitConverter.ToString(by).Replace("-", "");
-			return fileMD5;
+			return System.BitConverter.ToString(by).Replace("-", "");
 		}
 
 
@@ -355,8 +350,7 @@ namespace WebGameShellNet10
 						return 0;
 					}
 					UPDATE_MD5 = all[0];
-					string allurls = all[1];
-					UPDATE_EXE_URLS = allurls.Split('#');
+					UPDATE_EXE_URLS = all[1].Split('#');
 
 					if (string.IsNullOrEmpty(UPDATE_MD5) || UPDATE_EXE_URLS == null || UPDATE_EXE_URLS.Length == 0)
 					{
