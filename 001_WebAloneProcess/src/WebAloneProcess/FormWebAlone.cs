@@ -66,15 +66,15 @@ namespace WebAloneProcess
             try
             {
                 url = url.Trim();
-                string[] arrPP = url.Split('?');
-                string[] araP = arrPP[1].Split('&');
+                string[] urlParts = url.Split('?');
+                string[] paramSections = urlParts[1].Split('&');
                 // The whole URL goes to the host once, however many of its keys the host handles.
                 bool noticed = false;
-                foreach (string paramSection in araP)
+                foreach (string paramSection in paramSections)
                 {
-                    string[] arrkvp = paramSection.Split('=');
-                    string key = arrkvp[0];
-                    string value = arrkvp[1];
+                    string[] kv = paramSection.Split('=');
+                    string key = kv[0];
+                    string value = kv[1];
                     if (key == "htmlelement")
                     {
                         if (this.mainWebBrowser != null)
@@ -109,8 +109,8 @@ namespace WebAloneProcess
             this.Text = Process.GetCurrentProcess().MainWindowHandle.ToString();
             if (Program.hostProcessId != 0)
             {
-                Process[] pArry = Process.GetProcesses();
-                foreach (Process p in pArry)
+                Process[] processes = Process.GetProcesses();
+                foreach (Process p in processes)
                 {
                     if (p.Id == Program.hostProcessId)
                     {

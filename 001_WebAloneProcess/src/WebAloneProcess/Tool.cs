@@ -56,17 +56,17 @@ namespace WebAloneProcess
         /// </summary>
         public static string GetFileMD5(string path)
         {
-            MD5 current = MD5.Create();
+            MD5 md5 = MD5.Create();
             FileStream fileStream = new FileStream(path, FileMode.Open, FileAccess.Read);
-            byte[] hash = current.ComputeHash(fileStream);
+            byte[] hash = md5.ComputeHash(fileStream);
             fileStream.Close();
             return BitConverter.ToString(hash).Replace("-", "");
         }
         public static string GetMemMD5(Byte[] data)
         {
-            MD5 current = MD5.Create();
+            MD5 md5 = MD5.Create();
             MemoryStream ms = new MemoryStream(data);
-            byte[] hash = current.ComputeHash(ms);
+            byte[] hash = md5.ComputeHash(ms);
             ms.Close();
             return BitConverter.ToString(hash).Replace("-", "");
         }

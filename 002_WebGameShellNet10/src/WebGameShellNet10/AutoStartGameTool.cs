@@ -11,7 +11,7 @@ namespace WebGameShellNet10
 
     public class AutoStartGameTool
     {
-        public delegate void deleteOnGetAutoStartUrl(string String);
+        public delegate void deleteOnGetAutoStartUrl(string url);
 
         private InterfaceAutoStartForm _form;
         private string _game;
@@ -31,12 +31,12 @@ namespace WebGameShellNet10
             this._game = game;
             this._agent = agent;
 
-            IPAddress localaddrs = IPAddress.Parse("127.0.0.1");
+            IPAddress localAddress = IPAddress.Parse("127.0.0.1");
 
             try
             {
                 security843Socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
-                security843Socket.Bind(new IPEndPoint(localaddrs, 843));
+                security843Socket.Bind(new IPEndPoint(localAddress, 843));
                 security843Socket.Listen(10);
                 security843Thread = new Thread(new ThreadStart(this.ListenSecurity843Connect));
                 security843Thread.Priority = ThreadPriority.Highest;
@@ -49,7 +49,7 @@ namespace WebGameShellNet10
             try
             {
                 serverSocket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
-                serverSocket.Bind(new IPEndPoint(localaddrs, port));
+                serverSocket.Bind(new IPEndPoint(localAddress, port));
                 serverSocket.Listen(255);
                 serverThread = new Thread(new ThreadStart(this.ListenClientConnect));
                 serverThread.Start();

@@ -84,18 +84,18 @@ namespace WebGameShellNet10
                 wc.DownloadProgressChanged += new DownloadProgressChangedEventHandler(webclient_DownloadProgressChanged);
                 wc.DownloadDataAsync(new Uri(url));
             }
-            catch (Exception ss)
+            catch (Exception ex)
             {
-                Tool.LogError(ss);
+                Tool.LogError(ex);
                 try
                 {
                     wc.DownloadDataCompleted -= new DownloadDataCompletedEventHandler(webclient_DownloadDataCompleted);
                     wc.DownloadProgressChanged -= new DownloadProgressChangedEventHandler(webclient_DownloadProgressChanged);
                     wc.Dispose();
                 }
-                catch (Exception s2)
+                catch (Exception ex2)
                 {
-                    Tool.LogError(s2);
+                    Tool.LogError(ex2);
                 }
 
                 // A synchronous failure moves straight to the next mirror. The recursion depth is

@@ -163,9 +163,9 @@ namespace WebGameShellNet10
                 // with no decoding, and anything after a second '=' in a pair is dropped. A
                 // missing '?' or a pair without '=' throws; the catch below then skips the
                 // remaining pairs, while earlier ones stay applied.
-                string[] lis = url.Split('?');
-                string[] array = lis[1].Split('&');
-                foreach (string param in array)
+                string[] urlParts = url.Split('?');
+                string[] paramSections = urlParts[1].Split('&');
+                foreach (string param in paramSections)
                 {
                     string[] kv = param.Split('=');
                     string key = kv[0];
@@ -200,8 +200,8 @@ namespace WebGameShellNet10
                         string[] ss = val.Split('|');
                         String msgtitle = ss[0];
                         String msgstr = ss[1];
-                        int msgautshow = int.Parse(ss[2]);
-                        int msgiconst = int.Parse(ss[3]);
+                        int msgtimeout = int.Parse(ss[2]);
+                        int msgicon = int.Parse(ss[3]);
                         int msgshowcondition = int.Parse(ss[4]);
 
                         bool showCheckCondition = false;
@@ -248,24 +248,24 @@ namespace WebGameShellNet10
                             // Icon codes 1, 2 and 3 map to Info, Warning and Error; any other code
                             // shows no icon.
                             ToolTipIcon icon = ToolTipIcon.None;
-                            if (msgiconst == 1)
+                            if (msgicon == 1)
                             {
                                 icon = ToolTipIcon.Info;
                             }
-                            else if (msgiconst == 2)
+                            else if (msgicon == 2)
                             {
                                 icon = ToolTipIcon.Warning;
                             }
-                            else if (msgiconst == 3)
+                            else if (msgicon == 3)
                             {
                                 icon = ToolTipIcon.Error;
                             }
                             // A zero or negative timeout becomes 1000 ms.
-                            if (msgautshow <= 0)
+                            if (msgtimeout <= 0)
                             {
-                                msgautshow = 1000;
+                                msgtimeout = 1000;
                             }
-                            notifyIcon1.ShowBalloonTip(msgautshow, msgtitle, msgstr, icon);
+                            notifyIcon1.ShowBalloonTip(msgtimeout, msgtitle, msgstr, icon);
                         }
                     }
                     else if (key == "refresh")

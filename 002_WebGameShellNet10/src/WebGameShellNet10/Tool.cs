@@ -212,24 +212,24 @@ namespace WebGameShellNet10
 		{
 			MD5 md5 = System.Security.Cryptography.MD5.Create();
 			FileStream fs = new FileStream(path, FileMode.Open, FileAccess.Read);
-			byte[] by = md5.ComputeHash(fs);
+			byte[] hash = md5.ComputeHash(fs);
 			fs.Close(); 
-			return System.BitConverter.ToString(by).Replace("-", "");
+			return System.BitConverter.ToString(hash).Replace("-", "");
 		}
 
 		public static string GetMemMD5(byte[] data)
 		{
 			MD5 md5 = System.Security.Cryptography.MD5.Create();
-			MemoryStream fs = new MemoryStream(data);
-			byte[] by = md5.ComputeHash(fs);
-			fs.Close();
-			return System.BitConverter.ToString(by).Replace("-", "");
+			MemoryStream ms = new MemoryStream(data);
+			byte[] hash = md5.ComputeHash(ms);
+			ms.Close();
+			return System.BitConverter.ToString(hash).Replace("-", "");
 		}
 
 
 		public static HtmlElement GetElementsByClassName(HtmlDocument doc,string className){
 			System.Windows.Forms.HtmlElementCollection all = doc.All;
-			HtmlElement emtyElem = doc.CreateElement("");
+			HtmlElement emptyElem = doc.CreateElement("");
 			foreach (HtmlElement e in all)
 			{
 				if (e.GetAttribute("classname") == className)
@@ -237,7 +237,7 @@ namespace WebGameShellNet10
 					return e;
 				}
 			}
-			return emtyElem;		
+			return emptyElem;		
 		}		
 		
 		//! 获取Dom对象通过id

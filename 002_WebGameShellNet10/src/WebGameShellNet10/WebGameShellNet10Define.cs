@@ -4,7 +4,7 @@ namespace WebGameShellNet10
 {
     public interface InterfaceAutoStartForm
     {
-        void OnGetAutoStartUrl(string String);
+        void OnGetAutoStartUrl(string url);
     }
     public enum NetPortUseEnum
     {

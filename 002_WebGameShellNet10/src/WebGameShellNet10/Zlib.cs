@@ -3,13 +3,13 @@ namespace WebGameShellNet10
     public class Zlib
     {
         /// <summary>
-        /// Unpacks a whole zlib buffer in memory; a null input throws at cdatra.Length.
+        /// Unpacks a whole zlib buffer in memory; a null input throws at cdata.Length.
         /// </summary>
-        public static byte[] decompressZlibData(byte[] cdatra)
+        public static byte[] decompressZlibData(byte[] cdata)
         {
             int ch;
             System.IO.MemoryStream ms = new System.IO.MemoryStream();
-            ms.Write(cdatra, 0, cdatra.Length);
+            ms.Write(cdata, 0, cdata.Length);
             ms.Position = 0;
             ZInputStream zIn = new ZInputStream(ms);
             System.IO.MemoryStream stringOutput = new System.IO.MemoryStream();
