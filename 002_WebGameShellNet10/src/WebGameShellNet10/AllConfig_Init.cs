@@ -15,14 +15,12 @@ namespace WebGameShellNet10
             XmlDocument doc = new XmlDocument();
             doc.LoadXml(Properties.Resources.allconfig);
             XmlElement root = doc.DocumentElement;
-            XmlNode ItemRoot;
 
             foreach (XmlNode item in root.ChildNodes)
             {
-                ItemRoot = item;
-                if (ItemRoot.Name == "common")
+                if (item.Name == "common")
                 {
-                    foreach (XmlNode tmpitem in ItemRoot.ChildNodes)
+                    foreach (XmlNode tmpitem in item.ChildNodes)
                     {
                         ParseOneItem(tmpitem);
                     }
@@ -33,10 +31,9 @@ namespace WebGameShellNet10
             string tagAgent = "agent_" + AGENT;
             foreach (XmlNode item in root.ChildNodes)
             {
-                ItemRoot = item;
-                if (ItemRoot.Name == tagAgent)
+                if (item.Name == tagAgent)
                 {
-                    foreach (XmlNode tmpitem in ItemRoot.ChildNodes)
+                    foreach (XmlNode tmpitem in item.ChildNodes)
                     {
                         ParseOneItem(tmpitem);
                     }

@@ -93,8 +93,7 @@ namespace WebGameShellNet10
             }
             if (item.Name == "startwinsize")
             {
-                string tmpStr = item.InnerText;
-                string[] tmpSplit = tmpStr.Split(',');
+                string[] tmpSplit = item.InnerText.Split(',');
                 STARTWINSIZE.Width = int.Parse(tmpSplit[0]);
                 STARTWINSIZE.Height = int.Parse(tmpSplit[1]);
                 return;
